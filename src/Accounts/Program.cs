@@ -30,6 +30,10 @@ namespace Accounts
             {
                 Modules.CheckCreateDataPath();
 
+                // The record book (Service) lives in accounts.mdb in the working folder.
+                if (!System.IO.File.Exists("accounts.mdb"))
+                    Service.CreateNewDatabase();
+
                 string dbFile = "Data Source=" + Modules.GetDatabasePath();
 
                 using (AccountDataContext db = new AccountDataContext(dbFile))
