@@ -97,9 +97,8 @@ namespace Accounts
             cmd.Parameters.Add("@OutNumber", OleDbType.Double).Value = 0;
             cmd.Parameters.Add("@Payment", OleDbType.VarChar).Value = payment;
             cmd.Parameters.Add("@Remark", OleDbType.VarChar).Value = remark;
-            // The balance is stored exactly as the caller passes it. This method does not add the
-            // amount to it.
-            cmd.Parameters.Add("@Count", OleDbType.Double).Value = lastCount;
+            // The new balance is the last one plus the amount.
+            cmd.Parameters.Add("@Count", OleDbType.Double).Value = lastCount + number;
             int ret = cmd.ExecuteNonQuery();
             conn.Close();
             return ret;
@@ -243,20 +242,19 @@ namespace Accounts
             cmd.Parameters.Add("@OutNumber", OleDbType.Double).Value = number;
             cmd.Parameters.Add("@Payment", OleDbType.VarChar).Value = payment;
             cmd.Parameters.Add("@Remark", OleDbType.VarChar).Value = remark;
-            // The balance is stored exactly as the caller passes it. This method does not subtract
-            // the amount from it.
-            cmd.Parameters.Add("@Count", OleDbType.Double).Value = lastCount;
+            // The new balance is the last one less the amount.
+            cmd.Parameters.Add("@Count", OleDbType.Double).Value = lastCount - number;
             int ret = cmd.ExecuteNonQuery();
             conn.Close();
             return ret;
         }
 
         /// <summary>
-        /// Only today's entries are exported, because the data comes from GetDetailToday.
+        /// All entries are exported, newest first, as GetDetailAll gives them.
         /// </summary>
         public static void ExportAllToExcel()
         {
-            DataTable dt =Service.GetDetailToday();
+            DataTable dt =Service.GetDetailAll();
             ExportExcel(dt);       
         }
 
