@@ -1,9 +1,7 @@
 // Stand-in for SQL Server Compact 3.5 (System.Data.SqlServerCe), the engine behind Accounts.sdf:
 // an ADO.NET provider over SQLite (Mono.Data.Sqlite) with the members that LINQ to SQL uses.
 // App.config registers its factory under the invariant name System.Data.SqlServerCe.3.5.
-using System;
 using System.Collections;
-using System.Data;
 using System.Data.Common;
 using Mono.Data.Sqlite;
 
@@ -16,7 +14,7 @@ namespace System.Data.SqlServerCe
         public override DbConnection CreateConnection() => new SqlCeConnection();
     }
 
-    public sealed class SqlCeEngine : IDisposable
+    public sealed class SqlCeEngine
     {
         private readonly string connectionString;
 
@@ -30,8 +28,6 @@ namespace System.Data.SqlServerCe
             using (var connection = new SqlCeConnection { ConnectionString = connectionString })
                 connection.Open();
         }
-
-        public void Dispose() { }
     }
 
     public sealed class SqlCeConnection : DbConnection
