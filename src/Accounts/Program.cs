@@ -24,8 +24,8 @@ namespace Accounts
             if (uniqueInstance != null)
                 uniqueInstance.Kill();
 
-            // Errors while creating or loading the database are swallowed, leaving viewModel null;
-            // the form still opens.
+            // An error while creating or loading the database is shown, and the program ends
+            // before the form opens.
             try
             {
                 Modules.CheckCreateDataPath();
@@ -48,8 +48,11 @@ namespace Accounts
 
                 viewModel = new AccountViewModel(dbFile);
                 viewModel.LoadCollectionsFromDatabase();
-            } catch
-            { }
+            } catch (Exception ex)
+            {
+                MessageBox.Show("数据库创建或加载失败：" + ex.Message, Modules.AppNameCN);
+                return;
+            }
 
             AppCfg = Modules.LoadConfig();
 
