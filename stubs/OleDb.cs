@@ -16,8 +16,23 @@ namespace System.Data.OleDb
         public OleDbConnection(string connectionString) { inner = new SqliteConnection(Stubs.SqliteFile.ConnectionString(connectionString)); }
 
         public void Open() => inner.Open();
-        public void Close() => inner.Close();
-        public OleDbCommand CreateCommand() => new OleDbCommand(inner.CreateCommand());
+        private readonly Collections.Generic.List<SqliteCommand> commands = new Collections.Generic.List<SqliteCommand>();
+
+        /// <summary>
+        /// Mono.Data.Sqlite keeps the file open while a command of the connection is not disposed.
+        /// </summary>
+        public void Close()
+        {
+            commands.ForEach(command => command.Dispose());
+            inner.Close();
+        }
+
+        public OleDbCommand CreateCommand()
+        {
+            SqliteCommand command = inner.CreateCommand();
+            commands.Add(command);
+            return new OleDbCommand(command);
+        }
     }
 
     public class OleDbCommand

@@ -197,6 +197,7 @@ namespace Accounts
             OleDbDataAdapter da = new OleDbDataAdapter(cmd);
             DataTable dt = new DataTable();
             da.Fill(dt);
+            conn.Close();
             return dt;
         }
 
@@ -213,6 +214,7 @@ namespace Accounts
             OleDbDataAdapter da = new OleDbDataAdapter(cmd);
             DataTable dt = new DataTable();
             da.Fill(dt);
+            conn.Close();
             return dt;
         }
 
@@ -227,6 +229,7 @@ namespace Accounts
             OleDbDataAdapter da = new OleDbDataAdapter(cmd);
             DataTable dt = new DataTable();
             da.Fill(dt);
+            conn.Close();
             return dt;
         }
 
