@@ -48,9 +48,11 @@ namespace ADOX
 
         public void Append(Table Item)
         {
-            var command = ((ADODB.Connection)catalog.ActiveConnection).Inner.CreateCommand();
-            command.CommandText = "CREATE TABLE [" + Item.Name + "] (" + string.Join(", ", Item.Columns.Definitions) + ")";
-            command.ExecuteNonQuery();
+            using (var command = ((ADODB.Connection)catalog.ActiveConnection).Inner.CreateCommand())
+            {
+                command.CommandText = "CREATE TABLE [" + Item.Name + "] (" + string.Join(", ", Item.Columns.Definitions) + ")";
+                command.ExecuteNonQuery();
+            }
         }
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for System.Data.OleDb with the Jet provider (Mono's throws NotImplementedException):
 // the types that Service.cs uses, over the SQLite file named by Data Source (Mono.Data.Sqlite).
 // Compiled into Accounts.exe, where its types win over System.Data's (warning CS0436).
+using System.Collections.Generic;
 using System.Data.Common;
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
@@ -12,11 +13,11 @@ namespace System.Data.OleDb
     public class OleDbConnection
     {
         private readonly SqliteConnection inner;
+        private readonly List<SqliteCommand> commands = new List<SqliteCommand>();
 
         public OleDbConnection(string connectionString) { inner = new SqliteConnection(Stubs.SqliteFile.ConnectionString(connectionString)); }
 
         public void Open() => inner.Open();
-        private readonly Collections.Generic.List<SqliteCommand> commands = new Collections.Generic.List<SqliteCommand>();
 
         /// <summary>
         /// Mono.Data.Sqlite keeps the file open while a command of the connection is not disposed.
