@@ -129,7 +129,7 @@ namespace BraviLix
 
             shortcut.TargetPath = Application.ExecutablePath;
             shortcut.Arguments = "";
-            shortcut.Description = "" + AppNameCN;
+            shortcut.Description = AppNameCN;
             shortcut.WorkingDirectory = Application.StartupPath;
             // ",0" picks the first icon embedded in the executable.
             shortcut.IconLocation = Application.ExecutablePath + ",0";
@@ -182,9 +182,8 @@ namespace BraviLix
         private static ConfigInfo CheckConfigInfo(ConfigInfo cfg)
         {
             // Only a null config is replaced; individual fields are not checked.
-            ConfigInfo defCfg = GetDefaultConfig();
             if (cfg == null)
-                return defCfg;
+                return GetDefaultConfig();
 
             return cfg;
         }
